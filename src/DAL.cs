@@ -66,7 +66,7 @@ namespace MelveDex.Engine.Plugin.AdyenCom.Local
                     {
                         throw new EAException(EAException.EAErrorCode.UnsupportedConfiguration, "Environment is missing in settings");
                     }
-                    else if (environmentType.Equals(Adyen.EcommLibrary.Model.Enum.Environment.LIVE.ToString()))
+                    else if (environmentType.ToUpper().Equals(Adyen.EcommLibrary.Model.Enum.Environment.LIVE.ToString()))
                     {
                         client = new Client(settingsService.GetValueString(SettingType.ADYEN_USERNAME), adyenPassword, Adyen.EcommLibrary.Model.Enum.Environment.LIVE);
                     }
