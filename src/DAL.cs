@@ -85,7 +85,7 @@ namespace MelveDex.Engine.Plugin.AdyenCom.Local
             }
             catch (Exception e)
             {
-                MelveDex.Engine.Core.Logger.Log(LoggingLevel.CRITICAL, "Unable to initialize connection: e: " + e.Message);
+                Logger.Log(LoggingLevel.CRITICAL, "Unable to initialize connection: e: " + e.Message);
                 throw;
             }
         }
@@ -124,7 +124,7 @@ namespace MelveDex.Engine.Plugin.AdyenCom.Local
         {
             // remove the keyidentifier from the message that will be written in the logs (security)
             message = System.Text.RegularExpressions.Regex.Replace(message, "\"KeyIdentifier\":\\s*\"(.*?)\"", "Keyidentifier_is_not_logged");
-            MelveDex.Engine.Core.Logger.Log(LoggingLevel.NOTIFY, message);
+            Logger.Log(LoggingLevel.NOTIFY, message);
         }
 
         /// <summary>

@@ -76,12 +76,12 @@ namespace MelveDex.Engine.Plugin.AdyenCom.Local
 
         private static bool ValidateIP(Object value)
         {
-            MelveDex.Engine.Core.Logger.Log(LoggingLevel.INFORMATION, "Validating IP address");
+            Logger.Log(LoggingLevel.INFORMATION, "Validating IP address");
             var ip = value.ToString();
 
             if (string.IsNullOrWhiteSpace(ip))
             {
-                MelveDex.Engine.Core.Logger.Log(LoggingLevel.CRITICAL, "IP address can't be empty");
+                Logger.Log(LoggingLevel.CRITICAL, "IP address can't be empty");
                 throw new ArgumentException("IP address can't be empty.");
             }
 
@@ -89,13 +89,13 @@ namespace MelveDex.Engine.Plugin.AdyenCom.Local
 
             if (octets.Length != 4)
             {
-                MelveDex.Engine.Core.Logger.Log(LoggingLevel.CRITICAL, "IP address needs to be four integer values (0..254), separated by dots");
+                Logger.Log(LoggingLevel.CRITICAL, "IP address needs to be four integer values (0..254), separated by dots");
                 throw new ArgumentException("IP address needs to be four integer values (0..254), separated by dots.");
             }
 
             if (!octets.All(r => byte.TryParse(r, out byte _)))
             {
-                MelveDex.Engine.Core.Logger.Log(LoggingLevel.CRITICAL, "IP address needs to be four integer values (0..254), separated by dots");
+                Logger.Log(LoggingLevel.CRITICAL, "IP address needs to be four integer values (0..254), separated by dots");
                 throw new ArgumentException("IP address needs to be four integer values (0..254), separated by dots.");
             }
             return true;
